@@ -41,6 +41,9 @@ public class PlayerMovement : MonoBehaviour
         if (anim != null) anim.speed = 1f;
 
         if (anim != null) anim.SetTrigger("doThrow"); // Игрок бросает свои кубики
+        // The fake dice fly from the player to the next two cells while the throw plays.
+        if (dice1Visual != null) dice1Visual.Launch(transform.position, waypoints[(currentCellIndex + 1) % 36].position);
+        if (dice2Visual != null) dice2Visual.Launch(transform.position, waypoints[(currentCellIndex + 2) % 36].position);
 
         yield return new WaitForSeconds(2.5f);
 

@@ -62,6 +62,7 @@ public class GameTests
         player.transform.position = player.waypoints[35].position;
         Engine.Frame(KeyCode.Space);
         for (int i = 0; i < 60; i++) Engine.Frame();
+        Assert.True(player.dice1Visual.gameObject.activeSelf && player.dice2Visual.gameObject.activeSelf);
         // Space while the throw runs starts nothing.
         Engine.Frame(KeyCode.Space);
         bool followed = false;
@@ -74,6 +75,10 @@ public class GameTests
         Assert.Equal(steps - 1, player.currentCellIndex);
         Assert.Equal(player.waypoints[steps - 1].position, player.transform.position);
         Assert.True(followed);
+        // The dice came down at cells 0 and 1 and hid again.
+        Assert.True(Vector3.Distance(player.waypoints[0].position, player.dice1Visual.transform.position) < 0.1f);
+        Assert.True(Vector3.Distance(player.waypoints[1].position, player.dice2Visual.transform.position) < 0.1f);
+        Assert.False(player.dice1Visual.gameObject.activeSelf || player.dice2Visual.gameObject.activeSelf);
         AssertCameras(overview: true);
     }
 
