@@ -74,7 +74,7 @@ namespace UnityEngine
         }
     }
 
-    public class Coroutine
+    class Coroutine
     {
         readonly IEnumerator routine;
         int frame;
