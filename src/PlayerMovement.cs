@@ -114,5 +114,5 @@ public class PlayerMovement : MonoBehaviour
         int cubeNumber = currentCellIndex + 1;
         if (GameManager.Instance != null) GameManager.Instance.HandleEventForCube(cubeNumber, this);
     }
-    void Awake() => Screen.SetResolution(1280, 720, false);
+    void Awake() => Screen.SetResolution(1000, 680, false);
 }
